@@ -11,6 +11,9 @@ namespace VmsInstaller.Credential
         {      
             InitializeComponent();
 
+            // PasswordBox.Password is no dependency property, so each change is handed on here.
+            VmsPasswordBox.PasswordChanged += (sender, args) => ViewModel.VmsPassword = VmsPasswordBox.Password;
+
             // Bindings live only while the view is active; disposing them on deactivation keeps
             // the view model from holding this view.
             this.WhenActivated( disposables =>

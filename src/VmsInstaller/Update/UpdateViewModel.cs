@@ -1,7 +1,7 @@
 using ReactiveUI;
 using Splat;
 using System.Reactive;
-using static VmsInstaller.Steps;
+using static VmsInstaller.Step;
 
 namespace VmsInstaller.Update
 {
