@@ -6,6 +6,8 @@ using ReactiveUI;
 using VmsInstaller.Credential;
 using VmsInstaller.DeInstalling;
 using VmsInstaller.DeInstallingSelect;
+using VmsInstaller.Installed;
+using VmsInstaller.Update;
 using Xunit;
 
 namespace VmsInstaller.Tests
@@ -14,6 +16,19 @@ namespace VmsInstaller.Tests
     {
         public DeInstallPagesTests(StandInFixture standIn)
         {
+        }
+
+        [Fact]
+        public void InstalledAndUpdatePages_UninstallLeadsToTheChoice()
+        {
+            var router = new RoutingState();
+
+            new InstalledViewModel(router, VmsState.Exists).DeInstallCommand.Invoke();
+            var afterInstalled = router.GetCurrentViewModel();
+            new UpdateViewModel(router, "", new AppInfo()).DeInstallCommand.Invoke();
+
+            Assert.IsType<DeInstallingSelectViewModel>(afterInstalled);
+            Assert.NotSame(afterInstalled, Assert.IsType<DeInstallingSelectViewModel>(router.GetCurrentViewModel()));
         }
 
         [Theory]
