@@ -126,7 +126,7 @@ namespace VmsServer
         /// </summary>
         private Dictionary<string, long> CleanUp(NameValueCollection query)
         {
-            var folder = query["channel"] == null ? FullPath("StoragePath") : Path.Combine(FullPath("StoragePath"), query["channel"]);
+            var folder = Path.Combine(FullPath("StoragePath"), query["channel"] ?? "");
             var from = query["from"] == null ? DateTimeOffset.MinValue : DateTimeOffset.Parse(query["from"]);
             var to = query["to"] == null ? DateTimeOffset.MaxValue : DateTimeOffset.Parse(query["to"]);
             var files = Directory.Exists(folder)
