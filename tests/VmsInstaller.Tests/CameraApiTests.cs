@@ -5,7 +5,8 @@ using Xunit;
 
 namespace VmsInstaller.Tests
 {
-    public class CameraApiTests : IClassFixture<StandInFixture>
+    [Collection(StandInCollection.Name)]
+    public class CameraApiTests
     {
         private readonly StandInFixture _standIn;
 

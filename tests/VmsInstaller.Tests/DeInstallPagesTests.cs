@@ -12,12 +12,9 @@ using Xunit;
 
 namespace VmsInstaller.Tests
 {
-    public class DeInstallPagesTests : IClassFixture<StandInFixture>
+    [Collection(StandInCollection.Name)]
+    public class DeInstallPagesTests
     {
-        public DeInstallPagesTests(StandInFixture standIn)
-        {
-        }
-
         [Fact]
         public void InstalledAndUpdatePages_UninstallLeadsToTheChoice()
         {

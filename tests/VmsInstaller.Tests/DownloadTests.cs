@@ -8,7 +8,8 @@ using Xunit;
 
 namespace VmsInstaller.Tests
 {
-    public class DownloadTests : IClassFixture<StandInFixture>
+    [Collection(StandInCollection.Name)]
+    public class DownloadTests
     {
         private readonly StandInFixture _standIn;
 

@@ -11,9 +11,16 @@ using Xunit;
 
 namespace VmsInstaller.Tests
 {
+    [CollectionDefinition(Name)]
+    public class StandInCollection : ICollectionFixture<StandInFixture>
+    {
+        public const string Name = "stand-in server";
+    }
+
     /// <summary>
-    /// Starts the stand-in agent and distribution server on a free port, with its own dist and
-    /// storage folders, and points the camera API operations at it.
+    /// Starts the stand-in agent and distribution server once for the tests of the collection, on
+    /// a free port, with its own dist and storage folders, and points the camera API operations
+    /// at it.
     /// </summary>
     public sealed class StandInFixture : IDisposable
     {
