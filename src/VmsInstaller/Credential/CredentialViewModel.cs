@@ -62,7 +62,7 @@ namespace VmsInstaller.Credential
             // Skipping goes on to removal without credentials, so no login reaches the next page.
             this.SkipCommand = ReactiveCommand.Create(() =>
             {
-                router.Navigate.Execute(new DeInstallingViewModel(router, true, deInstallWsl));
+                router.Navigate.Execute(new DeInstallingViewModel(router, false, deInstallWsl));
             });
         }
 
