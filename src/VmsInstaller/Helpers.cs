@@ -44,10 +44,6 @@ namespace VmsInstaller
             if (process == null)
                 return false;
 
-            process.BeginOutputReadLine();
-            process.BeginErrorReadLine();
-            process.EnableRaisingEvents = true;
-
             process.OutputDataReceived += (sender, args) =>
             {
                 if (!string.IsNullOrEmpty(args.Data))
@@ -59,8 +55,11 @@ namespace VmsInstaller
                     action(args.Data, true);
             };
 
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+
             await ActionExtensions.FromEvent(
-                handler => process.Exited += handler,
+                handler => { process.Exited += handler; process.EnableRaisingEvents = true; },
                 handler => process.Exited -= handler,
                 System.Threading.CancellationToken.None).ConfigureAwait(false);
             
@@ -96,15 +95,13 @@ namespace VmsInstaller
             if (process == null)
                 return null;
 
-            process.EnableRaisingEvents = true;
-
             // Both streams are drained before waiting for exit, so a full pipe buffer cannot stall
             // the child process.
             var errorTask = process.StandardError.ReadToEndAsync();
             var outputTask = process.StandardOutput.ReadToEndAsync();
 
             await ActionExtensions.FromEvent(
-                handler => process.Exited += handler,
+                handler => { process.Exited += handler; process.EnableRaisingEvents = true; },
                 handler => process.Exited -= handler,
                 System.Threading.CancellationToken.None).ConfigureAwait(false);
 
@@ -143,13 +140,11 @@ namespace VmsInstaller
             if (process == null)
                 return null;
 
-            process.EnableRaisingEvents = true;
-
             var errorTask = process.StandardError.ReadToEndAsync();
             var outputTask = process.StandardOutput.ReadToEndAsync();
 
             await ActionExtensions.FromEvent(
-                handler => process.Exited += handler,
+                handler => { process.Exited += handler; process.EnableRaisingEvents = true; },
                 handler => process.Exited -= handler,
                 System.Threading.CancellationToken.None).ConfigureAwait(false);
 
@@ -198,22 +193,22 @@ namespace VmsInstaller
             // With stdin closed, any read from it gets end-of-file instead of blocking.
             process.StandardInput.Close();
             process.BeginOutputReadLine();
-            process.EnableRaisingEvents = true;
+            process.BeginErrorReadLine();
 
             await ActionExtensions.FromEvent(
-                handler => process.Exited += handler,
+                handler => { process.Exited += handler; process.EnableRaisingEvents = true; },
                 handler => process.Exited -= handler,
                 System.Threading.CancellationToken.None).ConfigureAwait(false);
         }
 
         /// <summary>
         /// Only the headers are awaited before streaming, so the body is copied in 8 KB chunks
-        /// rather than held in memory. action receives the fraction done; for example, 4096 of
-        /// 16384 bytes reports 0.25.
+        /// rather than held in memory. action receives the fraction done when the length is sent;
+        /// for example, 4096 of 16384 bytes reports 0.25.
         /// </summary>
         internal static async Task DownloadAsync(string url, string localPath, Action<double> action)
         {
-            HttpClient client = new HttpClient();
+            using (HttpClient client = new HttpClient())
             using (HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
             {
                 // This throws before the file is opened, so an error status leaves any existing
@@ -239,7 +234,8 @@ namespace VmsInstaller
                             await fileStream.WriteAsync(buffer, 0, read);
 
                             totalRead += read;
-                            action(totalRead / (double)fullSize);
+                            if (fullSize.HasValue)
+                                action(totalRead / (double)fullSize.Value);
                         }
                     }
                     while (isMoreToRead);
@@ -254,13 +250,16 @@ namespace VmsInstaller
         {
             try
             {
-                var result = await new HttpClient().GetAsync(Installing.InstallingViewModel.VersionInfoUrl);
-                if (!result.IsSuccessStatusCode)
+                using (var client = new HttpClient())
                 {
-                    return null;
+                    var result = await client.GetAsync(Installing.InstallingViewModel.VersionInfoUrl);
+                    if (!result.IsSuccessStatusCode)
+                    {
+                        return null;
+                    }
+                    var content = await result.Content.ReadAsStringAsync();
+                    return JsonConvert.DeserializeObject<AppInfo>(content);
                 }
-                var content = await result.Content.ReadAsStringAsync();
-                return JsonConvert.DeserializeObject<AppInfo>(content);
             }
             catch
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xunit;
@@ -31,6 +32,31 @@ namespace VmsInstaller.Tests
             Assert.Equal(content, File.ReadAllBytes(localPath));
             Assert.True(progress.Count > 1);
             Assert.Equal(1.0, progress.Last());
+        }
+
+        [Fact]
+        public async Task DownloadAsync_WritesAChunkedBodyThatHasNoLength()
+        {
+            var url = $"http://localhost:{StandInFixture.FreePort()}/";
+            var content = Enumerable.Range(0, 50000).Select(i => (byte)i).ToArray();
+            var localPath = Path.Combine(_standIn.Root, "chunked.appx");
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url);
+                listener.Start();
+                var serving = Task.Run(async () =>
+                {
+                    var response = (await listener.GetContextAsync()).Response;
+                    response.SendChunked = true;
+                    response.OutputStream.Write(content, 0, content.Length);
+                    response.Close();
+                });
+
+                await Helpers.DownloadAsync(url, localPath, p => { });
+                await serving;
+            }
+
+            Assert.Equal(content, File.ReadAllBytes(localPath));
         }
 
         [Fact]

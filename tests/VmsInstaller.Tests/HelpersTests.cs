@@ -13,9 +13,8 @@ namespace VmsInstaller.Tests
         public async Task RunWsl_HandsOnEachLineWithItsStreamAndReportsTheExitCode()
         {
             var lines = new List<(string, bool)>();
-            // RunWsl attaches its handlers after the reading starts, so the output comes after a pause.
 
-            var ok = await Helpers.RunWsl("sleep 0.3; echo out; echo err >&2; sleep 0.3", WorkingDir, (text, isError) =>
+            var ok = await Helpers.RunWsl("echo out; echo err >&2; sleep 0.3", WorkingDir, (text, isError) =>
             {
                 lock (lines) lines.Add((text, isError));
             });
