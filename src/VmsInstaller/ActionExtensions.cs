@@ -21,7 +21,7 @@ namespace VmsInstaller
             registerEvent(handler);
             try
             {
-                using (token.Register(() => tcs.SetCanceled()))
+                using (token.Register(() => tcs.TrySetCanceled()))
                 {
                     return await tcs.Task.ConfigureAwait(false);
                 }

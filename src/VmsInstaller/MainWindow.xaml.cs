@@ -27,8 +27,8 @@ namespace VmsInstaller
         }
 
         /// <summary>
-        /// The await returns only after the handler has already finished, so the window may close
-        /// before e.Cancel is set.
+        /// IsInProgress completes at once (the router and the commands replay their latest value),
+        /// so e.Cancel is set before the handler returns.
         /// </summary>
         private async void OnClosing(object sender, CancelEventArgs e)
         {

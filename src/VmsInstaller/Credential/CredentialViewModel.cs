@@ -59,7 +59,7 @@ namespace VmsInstaller.Credential
                
             });
 
-            // Skipping goes on to removal without credentials, so no login reaches the next page.
+            // Skipping goes on to the uninstall without removing video, so no login is needed there.
             this.SkipCommand = ReactiveCommand.Create(() =>
             {
                 router.Navigate.Execute(new DeInstallingViewModel(router, false, deInstallWsl));

@@ -110,7 +110,8 @@ namespace VmsInstaller.Installing
             var args = new HashSet<string>(Environment.GetCommandLineArgs(), StringComparer.OrdinalIgnoreCase);
             try
             {
-                Registry.CurrentUser.OpenSubKey(AutoRunRegistryKey, true)?.DeleteValue(RegistryInstallerName, false);
+                using (var key = Registry.CurrentUser.OpenSubKey(AutoRunRegistryKey, true))
+                    key?.DeleteValue(RegistryInstallerName, false);
             }
             catch
             {
@@ -226,7 +227,7 @@ namespace VmsInstaller.Installing
 
                     string scriptPowershellCommand =
                         "$process = (Start-Process \\\"powershell.exe\\\" -verb runas -Wait -PassThru " +
-                        $"-WindowStyle Hidden -ArgumentList \\\"-NoProfile -WindowStyle Hidden -ExecutionPolicy Bypass –File {scriptFileName}\\\");" +
+                        $"-WindowStyle Hidden -ArgumentList '-NoProfile -WindowStyle Hidden -ExecutionPolicy Bypass –File \\\"{scriptFileName}\\\"');" +
                         "Write-Output $process.StandardOutput.ReadToEnd();" +
                         "Write-Output $process.StandardError.ReadToEnd();" +
                         "exit $process.ExitCode;";
@@ -241,7 +242,8 @@ namespace VmsInstaller.Installing
                     if (result.ExitCode == WslInstalledMagic)
                     {
                         string startUpPath = $@"""{Assembly.GetExecutingAssembly().Location}"" /step2";
-                        Registry.CurrentUser.OpenSubKey(AutoRunRegistryKey, true)?.SetValue(RegistryInstallerName, startUpPath);
+                        using (var key = Registry.CurrentUser.OpenSubKey(AutoRunRegistryKey, true))
+                            key?.SetValue(RegistryInstallerName, startUpPath);
                         _router.Navigate.Execute(new RebootViewModel());
                     }
                     else
