@@ -142,7 +142,7 @@ namespace VmsInstaller.DeInstalling
                         break;
                     }
 
-                    var result = await Helpers.RunPowershell("(Get-AppxPackage -Name CanonicalGroupLimited.Ubuntu18.04onWindows).PackageFullName");
+                    var result = await Helpers.RunPowershell($"(Get-AppxPackage -Name {InstallingViewModel.UbuntuPackageName}).PackageFullName");
 
                     if (!result.IsOk)
                     {

@@ -121,16 +121,16 @@ namespace VmsInstaller.Installing
             {
                 switch (arg.ToLower())
                 {
-                    case "/step1":
+                    case AppCommandLineParams.STEP1:
                         _currentStep = Step.TurnOnWSLComponent;
                         break;
-                    case "/step2":
+                    case AppCommandLineParams.STEP2:
                         _currentStep = Step.DownloadUbuntu;
                         break;
-                    case "/step3":
+                    case AppCommandLineParams.STEP3:
                         _currentStep = Step.InstallUbuntu;
                         break;
-                    case "/step4":
+                    case AppCommandLineParams.STEP4:
                         _currentStep = Step.SetupVMS;
                         break;
                 }
@@ -241,7 +241,7 @@ namespace VmsInstaller.Installing
                 
                     if (result.ExitCode == WslInstalledMagic)
                     {
-                        string startUpPath = $@"""{Assembly.GetExecutingAssembly().Location}"" /step2";
+                        string startUpPath = $@"""{Assembly.GetExecutingAssembly().Location}"" {AppCommandLineParams.STEP2}";
                         using (var key = Registry.CurrentUser.OpenSubKey(AutoRunRegistryKey, true))
                             key?.SetValue(RegistryInstallerName, startUpPath);
                         _router.Navigate.Execute(new RebootViewModel());
