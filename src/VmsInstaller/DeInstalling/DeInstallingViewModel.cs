@@ -98,23 +98,23 @@ namespace VmsInstaller.DeInstalling
                         break;
                     }
 
-                    var getStorageDeviceParamsResult =
+                    var removeVideoResult =
                         await new GetStorageDeviceParamsOperation().InvokeAsync(_vmsUser, _vmsPassword);
 
-                    if (!getStorageDeviceParamsResult.IsOk)
+                    if (!removeVideoResult.IsOk)
                     {
-                        LogError(getStorageDeviceParamsResult.Error);
+                        LogError(removeVideoResult.Error);
                         return;
                     }
 
-                    if (!string.IsNullOrEmpty(getStorageDeviceParamsResult.Output))
+                    if (!string.IsNullOrEmpty(removeVideoResult.Output))
                     {
-                        getStorageDeviceParamsResult =
+                        removeVideoResult =
                             await new CardCleanupOperation().InvokeAsync(_vmsUser, _vmsPassword);
 
-                        if (!getStorageDeviceParamsResult.IsOk)
+                        if (!removeVideoResult.IsOk)
                         {
-                            LogError(getStorageDeviceParamsResult.Error);
+                            LogError(removeVideoResult.Error);
                             return;
                         }
                     }
