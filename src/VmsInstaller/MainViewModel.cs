@@ -111,9 +111,7 @@ namespace VmsInstaller
                 if (x is InstallingViewModel installing)
                 {
                     var isInstallProgress = await installing.InstallCommand.IsExecuting.FirstOrDefaultAsync();
-                    // Written as "!= false" so a null from FirstOrDefaultAsync also counts as
-                    // busy.
-                    if (isInstallProgress != false)
+                    if (isInstallProgress)
                     {
                         return true;
                     }
@@ -121,7 +119,7 @@ namespace VmsInstaller
                 if (x is DeInstallingViewModel deinstalling)
                 {
                     var isDeInstallProgress = await deinstalling.DeInstallCommand.IsExecuting.FirstOrDefaultAsync();
-                    if (isDeInstallProgress != false)
+                    if (isDeInstallProgress)
                     {
                         return true;
                     }
